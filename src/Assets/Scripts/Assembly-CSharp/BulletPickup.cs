@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class BulletPickup : MonoBehaviour
+{
+    private void Start()
+    {
+        rb = GetComponent<Rigidbody2D>();
+        currentTarget = Home.Instance.transform;
+    }
+
+    private void OnCollisionEnter2D(Collision2D collision)
+    {
+        if (collision.transform.CompareTag("House"))
+        {
+            Health component = collision.transform.GetComponent<Health>();
+            if (component)
+            {
+                component.ChangeHealth(homeHealAmount);
+                component.QuickEmit();
+                Destroy(gameObject);
+            }
+        }
+        if (collision.transform.CompareTag("Player"))
+        {
+            BulletUpgrade.Instance.UpgradeBullet();
+            Destroy(gameObject);
+        }
+    }
+
+    private void FixedUpdate()
+    {
+        Movement();
+    }
+
+    private void Movement()
+    {
+        if (currentTarget)
+        {
+            Vector3 a = currentTarget.position - transform.position;
+            rb.velocity = a.normalized * speed;
+        }
+    }
+
+    private Transform currentTarget;
+    private Rigidbody2D rb;
+    public float homeHealAmount;
+    public float speed;
+}
