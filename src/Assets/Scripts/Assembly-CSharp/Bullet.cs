@@ -34,7 +34,6 @@ public class Bullet : MonoBehaviour
     {
         yield return new WaitForSeconds(cleanupTimer);
         Destroy(gameObject);
-        yield break;
     }
 
     private void Movement()

@@ -19,8 +19,7 @@ public class Enemy : MonoBehaviour
             Player.Instance.CurrentEnemies.Add(this);
             targets.Add(Home.Instance.transform);
             targets.Add(Player.Instance.transform);
-            int index = UnityEngine.Random.Range(0, targets.Count);
-            currentTarget = targets[index];
+            currentTarget = targets[UnityEngine.Random.Range(0, targets.Count)];
         }
     }
 

@@ -90,7 +90,6 @@ public class Player : SerializedMonoBehaviour
         canAttack = false;
         yield return new WaitForSeconds(attackDelay);
         canAttack = true;
-        yield break;
     }
 
     private void OnCollisionEnter2D(Collision2D collision)

@@ -7,7 +7,7 @@ public class Score : MonoBehaviour
     private void Awake()
     {
         instance = this;
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         highScore = PlayerPrefs.GetInt("HighScore");
         scoreText.text = "Score: " + score.ToString() + "\n HighScore: " + highScore;
     }

@@ -31,16 +31,14 @@ public class Spawner : MonoBehaviour
                     if (randomChance <= spawn.spawnChance)
                     {
                         Instantiate(spawn.enemyPrefab, spawnPoints[UnityEngine.Random.Range(0, spawnPoints.Count)].position, Quaternion.identity, gameObject.transform);
-                        int num = spawnedEnemies;
-                        spawnedEnemies = num + 1;
+                        spawnedEnemies++;
                         break;
                     }
                 }
                 if (spawnedEnemies >= enemyWaves[i].size)
                 {
-                    int num = i;
-                    i = num + 1;
-                    Debug.Log(("Next wave number: "+i));
+                    i++;
+                    Debug.Log("Next wave number: "+i);
                     spawnedEnemies = 0;
                     if (i > enemyWaves.Count - 1)
                     {
