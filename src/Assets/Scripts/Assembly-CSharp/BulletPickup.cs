@@ -12,11 +12,11 @@ public class BulletPickup : MonoBehaviour
     {
         if (collision.transform.CompareTag("House"))
         {
-            Health component = collision.transform.GetComponent<Health>();
-            if (component)
+            Health homeHealth = collision.transform.GetComponent<Health>();
+            if (homeHealth)
             {
-                component.ChangeHealth(homeHealAmount);
-                component.QuickEmit();
+                homeHealth.ChangeHealth(homeHealAmount);
+                homeHealth.QuickEmit();
                 Destroy(gameObject);
             }
         }
@@ -36,8 +36,8 @@ public class BulletPickup : MonoBehaviour
     {
         if (currentTarget)
         {
-            Vector3 a = currentTarget.position - transform.position;
-            rb.velocity = a.normalized * speed;
+            Vector3 direction = currentTarget.position - transform.position;
+            rb.velocity = direction.normalized * speed;
         }
     }
 

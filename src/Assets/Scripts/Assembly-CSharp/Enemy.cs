@@ -29,10 +29,10 @@ public class Enemy : MonoBehaviour
         {
             if (canMove)
             {
-                Health component = collision.transform.GetComponent<Health>();
-                if (component)
+                Health targetHealth = collision.transform.GetComponent<Health>();
+                if (targetHealth)
                 {
-                    component.ChangeHealth(-damage);
+                    targetHealth.ChangeHealth(-damage);
                 }
             }
             health.killSelf();
@@ -47,8 +47,8 @@ public class Enemy : MonoBehaviour
     {
         if (canMove && currentTarget)
         {
-            Vector3 a = currentTarget.position - transform.position;
-            rb.velocity = a.normalized * speed;
+            Vector3 direction = currentTarget.position - transform.position;
+            rb.velocity = direction.normalized * speed;
         }
     }
 

@@ -12,21 +12,21 @@ public class HealthPickup : MonoBehaviour
     {
         if (collision.transform.CompareTag("Player"))
         {
-            Health component = collision.transform.GetComponent<Health>();
-            if (component)
+            Health playerHealth = collision.transform.GetComponent<Health>();
+            if (playerHealth)
             {
-                component.ChangeHealth(PlayerHealValue);
-                component.QuickEmit();
+                playerHealth.ChangeHealth(PlayerHealValue);
+                playerHealth.QuickEmit();
             }
             Destroy(gameObject);
         }
         if (collision.transform.CompareTag("House"))
         {
-            Health component2 = collision.transform.GetComponent<Health>();
-            if (component2)
+            Health homeHealth = collision.transform.GetComponent<Health>();
+            if (homeHealth)
             {
-                component2.ChangeHealth(HomeHealValue);
-                component2.QuickEmit();
+                homeHealth.ChangeHealth(HomeHealValue);
+                homeHealth.QuickEmit();
             }
             Destroy(gameObject);
         }
@@ -41,8 +41,8 @@ public class HealthPickup : MonoBehaviour
     {
         if (currentTarget)
         {
-            Vector3 a = currentTarget.position - transform.position;
-            rb.velocity = a.normalized * speed;
+            Vector3 direction = currentTarget.position - transform.position;
+            rb.velocity = direction.normalized * speed;
         }
     }
 

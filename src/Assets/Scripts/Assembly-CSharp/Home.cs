@@ -19,10 +19,10 @@ public class Home : MonoBehaviour
     {
         if (collision.transform.tag.Equals("Player"))
         {
-            Health component = collision.transform.GetComponent<Health>();
-            if (component)
+            Health playerHealth = collision.transform.GetComponent<Health>();
+            if (playerHealth)
             {
-                component.regenerate = true;
+                playerHealth.regenerate = true;
             }
         }
     }
@@ -31,10 +31,10 @@ public class Home : MonoBehaviour
     {
         if (collision.transform.tag.Equals("Player"))
         {
-            Health component = collision.transform.GetComponent<Health>();
-            if (component)
+            Health playerHealth = collision.transform.GetComponent<Health>();
+            if (playerHealth)
             {
-                component.regenerate = false;
+                playerHealth.regenerate = false;
             }
         }
     }

@@ -51,17 +51,17 @@ public class MainMenu : MonoBehaviour
     
     public static void setVolume(Scene scene, LoadSceneMode mode)
     {
-        GameObject[] array = GameObject.FindGameObjectsWithTag("Music");
-        for (int i = 0; i < array.Length; i++)
+        GameObject[] objects = GameObject.FindGameObjectsWithTag("Music");
+        for (int i = 0; i < objects.Length; i++)
         {
-            array[i].GetComponent<AudioSource>().volume = muteMusic ? 0f : musicVolume;
-            Debug.Log(array[i].name + "Desired: " + musicVolume + ", Outcome: " + GameObject.FindGameObjectWithTag("Sounds").GetComponent<AudioSource>().volume);
+            objects[i].GetComponent<AudioSource>().volume = muteMusic ? 0f : musicVolume;
+            Debug.Log(objects[i].name + "Desired: " + musicVolume + ", Outcome: " + GameObject.FindGameObjectWithTag("Sounds").GetComponent<AudioSource>().volume);
         }
-        array = GameObject.FindGameObjectsWithTag("Sounds");
-        for (int i = 0; i < array.Length; i++)
+        objects = GameObject.FindGameObjectsWithTag("Sounds");
+        for (int i = 0; i < objects.Length; i++)
         {
-            array[i].GetComponent<AudioSource>().volume = muteSFX ? 0f : SFXVolume;
-            Debug.Log(array[i].name + "Desired: " + musicVolume + ", Outcome: " + GameObject.FindGameObjectWithTag("Sounds").GetComponent<AudioSource>().volume);
+            objects[i].GetComponent<AudioSource>().volume = muteSFX ? 0f : SFXVolume;
+            Debug.Log(objects[i].name + "Desired: " + musicVolume + ", Outcome: " + GameObject.FindGameObjectWithTag("Sounds").GetComponent<AudioSource>().volume);
         }
     }
 

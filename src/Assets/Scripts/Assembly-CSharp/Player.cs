@@ -55,9 +55,9 @@ public class Player : SerializedMonoBehaviour
     {
         playerGraphic.color = Color.Lerp(playerGraphic.color, healthGradient.Evaluate(health.health / health.maxHealth), Time.deltaTime * 5f);
         playerAura.color = Color.Lerp(playerAura.color, healthGradient.Evaluate(health.health / health.maxHealth), Time.deltaTime * 5f);
-        float num = health.health / health.maxHealth;
-        Vector2 b = new Vector2(num, num);
-        transform.localScale = Vector2.Lerp(transform.localScale, b, Time.deltaTime * 5f);
+        float healthRatio = health.health / health.maxHealth;
+        Vector2 targetScale = new Vector2(healthRatio, healthRatio);
+        transform.localScale = Vector2.Lerp(transform.localScale, targetScale, Time.deltaTime * 5f);
     }
 
     private void Movement()
@@ -120,27 +120,27 @@ public class Player : SerializedMonoBehaviour
 
     private Enemy NearestEnemy()
     {
-        float num = float.PositiveInfinity;
-        Enemy enemy = null;
+        float nearestSqrDistance = float.PositiveInfinity;
+        Enemy nearest = null;
         if (CurrentEnemies.Count > 0)
         {
-            foreach (Enemy enemy2 in CurrentEnemies)
+            foreach (Enemy enemy in CurrentEnemies)
             {
-                if (enemy2)
+                if (enemy)
                 {
-                    float sqrMagnitude = (transform.position - enemy2.transform.position).sqrMagnitude;
-                    if (sqrMagnitude < num)
+                    float sqrDistance = (transform.position - enemy.transform.position).sqrMagnitude;
+                    if (sqrDistance < nearestSqrDistance)
                     {
-                        num = sqrMagnitude;
-                        enemy = enemy2;
+                        nearestSqrDistance = sqrDistance;
+                        nearest = enemy;
                     }
                 }
             }
         }
-        if (enemy && nearestEnemy)
+        if (nearest && nearestEnemy)
         {
             nearestEnemy.Deselect();
         }
-        return enemy;
+        return nearest;
     }
 }
